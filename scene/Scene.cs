@@ -73,7 +73,8 @@ public static class Scene
 
         GuiEventListener listener = Script<GuiEventListener>("GuiEventListener");
         listener.TxtLevelUp = Label<Text>("TxtLevelUp", string.Empty, null, false).transform;
-        listener.TxtLevelUpSubTextTitle = Label<Text>("TxtLevelUpSubTextTitle", string.Empty, null, false).transform;
+        listener.TxtLevelUpSubTextTitle = Label<Text>("TxtLevelUpSubTextTitle", string.Empty, listener.TxtLevelUp.gameObject, false).transform;
+        listener.TxtLevelUpSubTextTitle.localPosition = new Vector3(0f, -60f, 0f);
         listener.ScriptGameObjectGameCenter = Script<TextMeshProHelper>("ScriptGameObjectGameCenter").gameObject;
 
         SingletonManager managers = Script<SingletonManager>("SingletonManager");
@@ -183,7 +184,7 @@ public static class Scene
                 object[] arguments = words.Length == 1 ? null : new[] { Convert.ChangeType(words[1], method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
                 method.Invoke(script, arguments);
             }
-            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is TargetInvocationException)
+            catch (Exception e)
             {
                 Console.WriteLine("Error: " + (e.InnerException ?? e));
             }

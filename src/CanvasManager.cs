@@ -19,5 +19,6 @@ public class CanvasManager : MonoBehaviour
     public void OnLevelStartClicked_StartGamePlay()
     {
         GameData.SingleInstance.IsGamePlaying = true;
+        Debug.Log("OnLevelStartClicked_StartGamePlay: play started");
     }
 }

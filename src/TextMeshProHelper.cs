@@ -88,6 +88,9 @@ public class TextMeshProHelper : MonoBehaviour {
         instantiatedObject.GetComponent<UnityEngine.UI.Text>().text = tmProText;
         Vector3 initialPosition = instantiatedObject.localPosition;
         Color initialColor = instantiatedObject.GetComponent<UnityEngine.UI.Text>().color;
+        // An earlier fade leaves the shared text transparent, so it pops at full alpha.
+        initialColor.a = 1f;
+        instantiatedObject.GetComponent<UnityEngine.UI.Text>().color = initialColor;
         // The fade lasts 1 + 0.4 * min(multiplier, 24) seconds after a 0.5 s delay. A multiplier
         // of 2 gives 1.8 s; 24 or more gives 10.6 s.
         iTween.ValueTo(

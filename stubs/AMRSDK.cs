@@ -1,6 +1,6 @@
 // Stand-in for the AMR ad SDK (rewarded videos), not an ad service: only the members that the
-// game calls. A video is ready once loaded; showing it reports completion, then dismissal, on the
-// next frame, as a video that was watched to the end.
+// game calls. A video is ready once loaded; showing it plays it for a simulated second, then
+// reports completion and dismissal, as a video that was watched to the end.
 using System;
 using UnityEngine;
 
@@ -28,7 +28,7 @@ namespace AMR
                 return;
             }
             ready = false;
-            Engine.nextFrame.Add(() =>
+            Engine.Answer(1, () =>
             {
                 onComplete?.Invoke("completed");
                 onDismiss?.Invoke("dismissed");

@@ -1,6 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing service, and not a store: only the
-// members that the game's purchasers call. It answers on a later frame, as the real one does,
-// from its own small price list; a purchase goes unpaid unless a test turns on
+// members that the game's purchasers call. It answers half a simulated second later, as a store
+// does, from its own small price list; a purchase goes unpaid unless a test turns on
 // StandInStore.TakesPayment.
 using System;
 using System.Collections.Generic;
@@ -179,17 +179,20 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        /// <summary>Answers the listener on the next frame with OnInitialized.</summary>
+        /// <summary>Answers the listener with OnInitialized, a round trip later.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             StandInStore.Controller controller = new StandInStore.Controller(listener, builder);
-            Engine.nextFrame.Add(() => listener.OnInitialized(controller, controller));
+            Engine.Answer(StandInStore.RoundTrip, () => listener.OnInitialized(controller, controller));
         }
     }
 
     /// <summary>The stand-in store: its price list, its account and its receipts.</summary>
     public static class StandInStore
     {
+        // The simulated seconds that the store takes to answer.
+        internal const double RoundTrip = 0.5;
+
         /// <summary>Off: every purchase fails unpaid. Only a test turns it on.</summary>
         public static bool TakesPayment { get; set; }
 
@@ -229,7 +232,7 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; }
 
-            public void InitiatePurchase(Product product) => Engine.nextFrame.Add(() =>
+            public void InitiatePurchase(Product product) => Engine.Answer(RoundTrip, () =>
             {
                 if (!TakesPayment)
                 {
@@ -258,7 +261,7 @@ namespace UnityEngine.Purchasing
 
             public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
 
-            public void RestoreTransactions(Action<bool> callback) => Engine.nextFrame.Add(() =>
+            public void RestoreTransactions(Action<bool> callback) => Engine.Answer(RoundTrip, () =>
             {
                 callback(true);
                 foreach (Product product in products.all.Where(p => paidNonConsumables.Contains(p.definition.id)))

@@ -244,7 +244,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> toDestroy = new List<Object>();
-        internal static readonly List<Action> nextFrame = new List<Action>();
+        static readonly List<KeyValuePair<double, Action>> answers = new List<KeyValuePair<double, Action>>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly HashSet<Component> started = new HashSet<Component>();
         internal static int frameCount;
@@ -272,7 +272,7 @@ namespace UnityEngine
                 o.Kill();
             }
             toDestroy.Clear();
-            nextFrame.Clear();
+            answers.Clear();
             coroutines.Clear();
             started.Clear();
             frameCount = 0;
@@ -281,11 +281,10 @@ namespace UnityEngine
         public static void Frame()
         {
             frameCount++;
-            Action[] answers = nextFrame.ToArray();
-            nextFrame.Clear();
-            foreach (Action answer in answers)
+            foreach (KeyValuePair<double, Action> answer in answers.Where(a => a.Key <= time + 1e-6).ToArray())
             {
-                Guard(answer);
+                answers.Remove(answer);
+                Guard(answer.Value);
             }
             List<MonoBehaviour> behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => b != null && b.gameObject.activeInHierarchy && started.Add(b)))
@@ -304,6 +303,9 @@ namespace UnityEngine
             }
             toDestroy.Clear();
         }
+
+        /// <summary>A stand-in service's answer, given on the first frame that many seconds on.</summary>
+        internal static void Answer(double seconds, Action answer) => answers.Add(new KeyValuePair<double, Action>(time + seconds, answer));
 
         static void Call(MonoBehaviour behaviour, string method)
         {

@@ -44,8 +44,17 @@ public abstract class GameTest : IDisposable
         Scene.Launch();
         if (storeAnswers)
         {
-            Engine.Frame();
+            WaitForAnswers();
         }
+    }
+
+    /// <summary>Long enough for the store's and the video's answers.</summary>
+    protected static void WaitForAnswers() => Engine.RunSeconds(1.5);
+
+    protected static void Click(string line)
+    {
+        Scene.Deliver(line);
+        WaitForAnswers();
     }
 
     protected static CanvasManager Canvas => SingletonManager.Instance.CanvasManager;

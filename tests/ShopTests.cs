@@ -20,8 +20,7 @@ public class ShopTests : GameTest
     public void FailedConnectionHidesLoadingAndShowsTheConnectionError()
     {
         Scene.Deliver("Purchaser.BtnGemBuyPack1_Clicked");
-        Script<Purchaser>().HideMessage();
-        Canvas.pnlBuyGemsLoading.SetActive(true);
+        Assert.True(Canvas.pnlBuyGemsLoading.activeSelf);
 
         Script<Purchaser>().OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
 
@@ -36,7 +35,7 @@ public class ShopTests : GameTest
         Assert.True(Canvas.pnlBuyGemsLoading.activeSelf);
         Assert.False(BuyButtonsEnabled);
 
-        Engine.Frame();
+        WaitForAnswers();
 
         Assert.Equal(Localized("txt_Financial_Error"), ShopMessage);
         Assert.False(Canvas.pnlBuyGemsLoading.activeSelf);
@@ -48,9 +47,9 @@ public class ShopTests : GameTest
     public void PaidGemPackAddsItsGemsSavesThemAndSaysHowMany()
     {
         StandInStore.TakesPayment = true;
-        Scene.Deliver("Purchaser.BtnGemBuyPack4_Clicked");
+        Click("Purchaser.BtnGemBuyPack4_Clicked");
         Scene.Deliver("Purchaser.HideMessage");
-        Scene.Deliver("Purchaser.BtnGemBuyPack_S_Clicked");
+        Click("Purchaser.BtnGemBuyPack_S_Clicked");
 
         Assert.Equal(1600, GameData.SingleInstance.CurrentUserPref.Gems);
         Assert.Equal(1600, SavedGems);
@@ -76,12 +75,12 @@ public class ShopTests : GameTest
     public void RemoveAdsIsBoughtOnceAndSaved()
     {
         StandInStore.TakesPayment = true;
-        Scene.Deliver("Purchaser.BtnRemoveAds_Clicked");
+        Click("Purchaser.BtnRemoveAds_Clicked");
         Assert.Equal(Localized("txt_Financial_RemoveAds_Success"), ShopMessage);
         Assert.True(IOManager.SingleInstance.LoadUserPref().RemoveAdsPurchased);
 
         Log.GetStringBuilder().Clear();
-        Scene.Deliver("Purchaser.BtnRemoveAds_Clicked");
+        Click("Purchaser.BtnRemoveAds_Clicked");
 
         Assert.Equal(Localized("txt_Financial_RemoveAds_Purchased"), ShopMessage);
         Assert.DoesNotContain("Purchasing product", Log.ToString());
@@ -94,15 +93,15 @@ public class ShopTests : GameTest
         Script<Purchaser>().RestorePurchases();
         Assert.Contains("RestorePurchases FAIL. Not initialized.", Log.ToString());
 
-        Engine.Frame();
+        WaitForAnswers();
         Script<Purchaser>().RestorePurchases();
         Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = LinuxPlayer", Log.ToString());
 
         StandInStore.TakesPayment = true;
-        Scene.Deliver("Purchaser.BtnRemoveAds_Clicked");
+        Click("Purchaser.BtnRemoveAds_Clicked");
         GameData.SingleInstance.CurrentUserPref.RemoveAdsPurchased = false;
         Application.platform = RuntimePlatform.IPhonePlayer;
-        Scene.Deliver("Purchaser.RestorePurchases");
+        Click("Purchaser.RestorePurchases");
 
         Assert.Contains("RestorePurchases continuing: True", Log.ToString());
         Assert.True(GameData.SingleInstance.CurrentUserPref.RemoveAdsPurchased);
@@ -141,17 +140,17 @@ public class RemoveAdsWithoutShopTests : GameTest
     [Fact]
     public void WithTheStoreReadyThePurchaseStarts_AndOnceBoughtItSaysSo()
     {
-        Scene.Deliver("PurchaserWithoutShop.Btn_RemoveAdsClicked");
+        Click("PurchaserWithoutShop.Btn_RemoveAdsClicked");
         Assert.Contains("Purchasing product asychronously: 'RemoveAd'", Log.ToString());
         Assert.Equal(Localized("txt_Financial_Error"), ShopMessage);
 
         StandInStore.TakesPayment = true;
         Scene.Deliver("PurchaserWithoutShop.HideMessage");
-        Scene.Deliver("PurchaserWithoutShop.Btn_RemoveAdsClicked");
+        Click("PurchaserWithoutShop.Btn_RemoveAdsClicked");
         Assert.Equal(Localized("txt_Financial_RemoveAds_Success"), ShopMessage);
         Assert.True(IOManager.SingleInstance.LoadUserPref().RemoveAdsPurchased);
 
-        Scene.Deliver("PurchaserWithoutShop.Btn_RemoveAdsClicked");
+        Click("PurchaserWithoutShop.Btn_RemoveAdsClicked");
         Assert.Equal(Localized("txt_Financial_RemoveAds_Purchased"), ShopMessage);
     }
 
@@ -163,7 +162,7 @@ public class RemoveAdsWithoutShopTests : GameTest
         Script<PurchaserWithoutShop>().Btn_RemoveAdsClicked();
         Assert.True(Canvas.pnlBuyGemsLoading.activeSelf);
 
-        Engine.RunFrames(2);
+        WaitForAnswers();
 
         Assert.Equal(Localized("txt_Financial_RemoveAds_Success"), ShopMessage);
         Assert.True(GameData.SingleInstance.CurrentUserPref.RemoveAdsPurchased);

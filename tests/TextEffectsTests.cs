@@ -39,10 +39,6 @@ public class TextEffectsTests : GameTest
     public void ComboMultiplierShowsItsCaptionFadesAfterItsTimeAndLogsOnlyAboveEight()
     {
         GameObject multiplier = SingletonManager.Instance.Main.RisingPointTextMultiplier.gameObject;
-        Scene.Deliver("TextMeshProHelper.PopRisingPointMultiplier 3");
-        Assert.Equal("x3", TextOf(multiplier));
-        Assert.DoesNotContain("ComboMoves", Log.ToString());
-
         Scene.Deliver("TextMeshProHelper.PopRisingPointMultiplier 12");
         Assert.Equal("x12\n" + Localized("txt_Combo_12"), TextOf(multiplier));
         Assert.Contains("Analytics hit Game/ComboMoves label \"\" value 12", Log.ToString());
@@ -52,6 +48,12 @@ public class TextEffectsTests : GameTest
         Assert.True(multiplier.activeSelf);
         Engine.RunSeconds(0.3);
         Assert.False(multiplier.activeSelf);
+
+        Log.GetStringBuilder().Clear();
+        Scene.Deliver("TextMeshProHelper.PopRisingPointMultiplier 3");
+        Assert.Equal("x3", TextOf(multiplier));
+        Assert.Equal(1f, multiplier.GetComponent<Text>().color.a);
+        Assert.DoesNotContain("ComboMoves", Log.ToString());
     }
 
     [Fact]
@@ -84,7 +86,8 @@ public class TextEffectsTests : GameTest
         Assert.Equal("x3 <size=36>" + Localized("txt_LevelUpPoints") + "</size>", TextOf(subtitle.gameObject));
 
         Engine.RunSeconds(3);
-        Assert.False(title.gameObject.activeSelf);
+        Assert.False(title.gameObject.activeInHierarchy);
+        Assert.False(subtitle.gameObject.activeInHierarchy);
         Assert.Equal(250f, title.localPosition.y, 1);
     }
 

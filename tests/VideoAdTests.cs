@@ -13,7 +13,7 @@ public class VideoAdTests : GameTest
         Assert.Equal(Localized("txt_Financial_NoAdsAvailable"), VideoMessage);
         Assert.Equal(0, SavedGems);
 
-        Scene.Deliver("VideoAd.btn_WatchVideoAdClicked");
+        Click("VideoAd.btn_WatchVideoAdClicked");
 
         Assert.Equal(Localized("txt_Financial_AdSuccess"), VideoMessage);
         Assert.Equal(10, SavedGems);
@@ -35,7 +35,7 @@ public class VideoAdTests : GameTest
         Assert.Equal(Localized("txt_Financial_AdSkipped"), VideoMessage);
         Assert.Equal(0, SavedGems);
 
-        Engine.Frame();
+        WaitForAnswers();
         Assert.Equal(10, SavedGems);
         videoAd.OnVideoDismiss("dismissed again");
         Assert.Equal(Localized("txt_Financial_AdSkipped"), VideoMessage);
@@ -51,7 +51,7 @@ public class VideoAdTests : GameTest
         Scene.Deliver("Purchaser.btn_ShowVideoAds_Clicked");
         Assert.Equal(Localized("txt_Financial_NoAdsAvailable"), ShopMessage);
 
-        Scene.Deliver("Purchaser.btn_ShowVideoAds_Clicked");
+        Click("Purchaser.btn_ShowVideoAds_Clicked");
 
         Assert.Equal(Localized("txt_Financial_AdSuccess"), ShopMessage);
         Assert.Equal(10, SavedGems);
