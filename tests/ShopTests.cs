@@ -57,6 +57,9 @@ public class ShopTests : GameTest
         Assert.Equal(string.Format(Localized("txt_Financial_GemPurchase_Success"), 200), ShopMessage);
         Assert.Contains("Analytics hit IAP/ValidPurchase label \"Pack_S\"", Log.ToString());
         Assert.True(BuyButtonsEnabled);
+
+        Launch();
+        Assert.Equal("1600", TextOf(Canvas.txtGems_TopMenu));
     }
 
     [Fact]
