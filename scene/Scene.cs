@@ -192,6 +192,14 @@ public static class Scene
         Engine.Frame();
     }
 
+    /// <summary>A label's text, whether Text or TextMeshPro; null for an object that is no label.</summary>
+    public static string TextOf(GameObject o)
+    {
+        Text uiText = o.GetComponent<Text>();
+        TMP_Text tmpText = o.GetComponent<TMP_Text>();
+        return uiText != null ? uiText.text : tmpText != null ? tmpText.text : null;
+    }
+
     /// <summary>What the screen shows: each active label with its text, then the other active UI.</summary>
     public static string Screen()
     {
@@ -199,11 +207,11 @@ public static class Scene
         List<string> shown = new List<string>();
         foreach (GameObject o in Engine.Objects.Where(o => o.activeInHierarchy))
         {
+            string text = TextOf(o);
             Graphic graphic = o.GetComponent<Graphic>();
             Button button = o.GetComponent<Button>();
-            if (graphic is Text || graphic is TMP_Text)
+            if (text != null)
             {
-                string text = graphic is Text uiText ? uiText.text : ((TMP_Text)graphic).text;
                 lines.Add("  " + o.name + ": " + text.Replace("\n", "\\n") + (graphic.color.a < 1f ? " (alpha " + graphic.color.a.ToString("F2") + ")" : string.Empty));
             }
             else if (o.GetComponent<RectTransform>() != null)

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using AMR;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -63,10 +62,8 @@ public abstract class GameTest : IDisposable
 
     protected static string Localized(string key) => LocalizationService.Instance.GetTextByKey(key);
 
-    protected static string TextOf(GameObject label) => label.GetComponent<Text>() != null ? label.GetComponent<Text>().text : label.GetComponent<TMP_Text>().text;
-
     /// <summary>The shop's message, or null while its panel is hidden.</summary>
-    protected static string ShopMessage => Canvas.pnlBuyGemsMessage.activeSelf ? TextOf(Canvas.txtBuyGemsMessage) : null;
+    protected static string ShopMessage => Canvas.pnlBuyGemsMessage.activeSelf ? Scene.TextOf(Canvas.txtBuyGemsMessage) : null;
 
     protected static bool BuyButtonsEnabled => Script<Purchaser>().btnBuyGemPack1.GetComponent<Button>().interactable;
 

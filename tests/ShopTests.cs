@@ -7,13 +7,13 @@ public class ShopTests : GameTest
     [Fact]
     public void ShopStartShowsAndCachesThePrices_AndTheNextStartShowsTheCacheBeforeTheStoreAnswers()
     {
-        Assert.Equal("$9.99", TextOf(Script<Purchaser>().txtGemCostPack4));
+        Assert.Equal("$9.99", Scene.TextOf(Script<Purchaser>().txtGemCostPack4));
         Assert.Equal("$2.99", PlayerPrefs.GetString("RemoveAd"));
 
         Launch(storeAnswers: false);
 
-        Assert.Equal("$9.99", TextOf(Script<Purchaser>().txtGemCostPack4));
-        Assert.Equal("$3.99", TextOf(Script<Purchaser>().txtGemCostPack_M));
+        Assert.Equal("$9.99", Scene.TextOf(Script<Purchaser>().txtGemCostPack4));
+        Assert.Equal("$3.99", Scene.TextOf(Script<Purchaser>().txtGemCostPack_M));
     }
 
     [Fact]
@@ -53,13 +53,13 @@ public class ShopTests : GameTest
 
         Assert.Equal(1600, GameData.SingleInstance.CurrentUserPref.Gems);
         Assert.Equal(1600, SavedGems);
-        Assert.Equal("1600", TextOf(Canvas.txtGems_TopMenu));
+        Assert.Equal("1600", Scene.TextOf(Canvas.txtGems_TopMenu));
         Assert.Equal(string.Format(Localized("txt_Financial_GemPurchase_Success"), 200), ShopMessage);
         Assert.Contains("Analytics hit IAP/ValidPurchase label \"Pack_S\"", Log.ToString());
         Assert.True(BuyButtonsEnabled);
 
         Launch();
-        Assert.Equal("1600", TextOf(Canvas.txtGems_TopMenu));
+        Assert.Equal("1600", Scene.TextOf(Canvas.txtGems_TopMenu));
     }
 
     [Fact]

@@ -11,7 +11,7 @@ public class TextEffectsTests : GameTest
     {
         Scene.Deliver("TextMeshProHelper.UpdateTimeRemainingOnGUI 125");
 
-        Assert.Equal("2:05", TextOf(Canvas.txtRemainingTime_TopMenu));
+        Assert.Equal("2:05", Scene.TextOf(Canvas.txtRemainingTime_TopMenu));
     }
 
     [Fact]
@@ -19,12 +19,12 @@ public class TextEffectsTests : GameTest
     {
         Helper.PopGemBonusAnimation(1);
         GameObject single = GameObject.Find("RisingPointGemEarned(Clone)");
-        Assert.Equal("Earned 1 gem", TextOf(single));
+        Assert.Equal("Earned 1 gem", Scene.TextOf(single));
         Object.Destroy(single);
         Helper.PopGemBonusAnimation(5);
         Engine.Frame();
         GameObject clone = GameObject.Find("RisingPointGemEarned(Clone)");
-        Assert.Equal("Earned 5 gems", TextOf(clone));
+        Assert.Equal("Earned 5 gems", Scene.TextOf(clone));
         float startY = clone.transform.localPosition.y;
 
         Engine.RunSeconds(1);
@@ -40,7 +40,7 @@ public class TextEffectsTests : GameTest
     {
         GameObject multiplier = SingletonManager.Instance.Main.RisingPointTextMultiplier.gameObject;
         Scene.Deliver("TextMeshProHelper.PopRisingPointMultiplier 12");
-        Assert.Equal("x12\n" + Localized("txt_Combo_12"), TextOf(multiplier));
+        Assert.Equal("x12\n" + Localized("txt_Combo_12"), Scene.TextOf(multiplier));
         Assert.Contains("Analytics hit Game/ComboMoves label \"\" value 12", Log.ToString());
         Assert.NotNull(GameObject.Find("Effect_FireworksGreen(Clone)"));
 
@@ -51,7 +51,7 @@ public class TextEffectsTests : GameTest
 
         Log.GetStringBuilder().Clear();
         Scene.Deliver("TextMeshProHelper.PopRisingPointMultiplier 3");
-        Assert.Equal("x3", TextOf(multiplier));
+        Assert.Equal("x3", Scene.TextOf(multiplier));
         Assert.Equal(1f, multiplier.GetComponent<Text>().color.a);
         Assert.DoesNotContain("ComboMoves", Log.ToString());
     }
@@ -64,10 +64,10 @@ public class TextEffectsTests : GameTest
         Scene.Deliver("TextMeshProHelper.WriteCurrentScoreToGUI 240");
 
         Engine.RunSeconds(0.6);
-        Assert.InRange(int.Parse(TextOf(Canvas.txtCurrentScore)), 41, 239);
+        Assert.InRange(int.Parse(Scene.TextOf(Canvas.txtCurrentScore)), 41, 239);
 
         Engine.RunSeconds(0.5);
-        Assert.Equal("240", TextOf(Canvas.txtCurrentScore));
+        Assert.Equal("240", Scene.TextOf(Canvas.txtCurrentScore));
     }
 
     [Fact]
@@ -76,14 +76,14 @@ public class TextEffectsTests : GameTest
         Transform title = SingletonManager.Instance.GuiEventListener.TxtLevelUp;
         Transform subtitle = SingletonManager.Instance.GuiEventListener.TxtLevelUpSubTextTitle;
         Scene.Deliver("TextMeshProHelper.PopLevelUpString 3");
-        Assert.Equal(Localized("txt_Level") + " 3!", TextOf(title.gameObject));
+        Assert.Equal(Localized("txt_Level") + " 3!", Scene.TextOf(title.gameObject));
 
         Engine.RunSeconds(0.9);
         Assert.Equal(1f, title.localScale.x, 2);
         Assert.False(subtitle.gameObject.activeSelf);
         Engine.RunSeconds(0.2);
         Assert.True(subtitle.gameObject.activeSelf);
-        Assert.Equal("x3 <size=36>" + Localized("txt_LevelUpPoints") + "</size>", TextOf(subtitle.gameObject));
+        Assert.Equal("x3 <size=36>" + Localized("txt_LevelUpPoints") + "</size>", Scene.TextOf(subtitle.gameObject));
 
         Engine.RunSeconds(3);
         Assert.False(title.gameObject.activeInHierarchy);
@@ -96,11 +96,11 @@ public class TextEffectsTests : GameTest
     {
         Scene.Deliver("TextMeshProHelper.InitGameStartLiteFirst Ready");
         Scene.Deliver("TextMeshProHelper.InitGameStartLiteSecond Steady");
-        Assert.Equal("Ready", TextOf(Canvas.txtGameStartFirst));
-        Assert.Equal("Steady", TextOf(Canvas.txtGameStartSecond));
+        Assert.Equal("Ready", Scene.TextOf(Canvas.txtGameStartFirst));
+        Assert.Equal("Steady", Scene.TextOf(Canvas.txtGameStartSecond));
 
         Scene.Deliver("TextMeshProHelper.InitGameStartLiteThird");
-        Assert.Equal(Localized("txt_GameStartGo"), TextOf(Canvas.txtGameStartThird));
+        Assert.Equal(Localized("txt_GameStartGo"), Scene.TextOf(Canvas.txtGameStartThird));
         Engine.RunSeconds(0.9);
         Assert.False(GameData.SingleInstance.IsGamePlaying);
         Engine.RunSeconds(0.2);
@@ -115,7 +115,7 @@ public class TextEffectsTests : GameTest
     {
         Scene.Deliver("TextMeshProHelper.SetGameOverText Out of moves");
 
-        Assert.Equal("Out of moves", TextOf(Canvas.txtGameOverAnnouncement));
+        Assert.Equal("Out of moves", Scene.TextOf(Canvas.txtGameOverAnnouncement));
     }
 
     [Fact]
@@ -127,9 +127,9 @@ public class TextEffectsTests : GameTest
 
         GUIManager.SingleInstance.WriteBoostersGemsToGUI();
 
-        Assert.Equal("2", TextOf(SingletonManager.Instance.Main.txtBlowingBoosterCount));
-        Assert.Equal("0", TextOf(SingletonManager.Instance.Main.txtCleanColorsBoosterCount));
-        Assert.Equal("5", TextOf(SingletonManager.Instance.Main.txtSmashBlocksBoosterCount));
+        Assert.Equal("2", Scene.TextOf(SingletonManager.Instance.Main.txtBlowingBoosterCount));
+        Assert.Equal("0", Scene.TextOf(SingletonManager.Instance.Main.txtCleanColorsBoosterCount));
+        Assert.Equal("5", Scene.TextOf(SingletonManager.Instance.Main.txtSmashBlocksBoosterCount));
     }
 }
 

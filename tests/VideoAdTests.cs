@@ -4,7 +4,7 @@ using Xunit;
 
 public class VideoAdTests : GameTest
 {
-    static string VideoMessage => Script<VideoAd>().pnlVideoAdMessage.activeSelf ? TextOf(Script<VideoAd>().txtVideoMessage) : null;
+    static string VideoMessage => Script<VideoAd>().pnlVideoAdMessage.activeSelf ? Scene.TextOf(Script<VideoAd>().txtVideoMessage) : null;
 
     [Fact]
     public void FirstClickFindsNoVideo_TheNextPlaysItAndGivesTenGems()
@@ -17,7 +17,7 @@ public class VideoAdTests : GameTest
 
         Assert.Equal(Localized("txt_Financial_AdSuccess"), VideoMessage);
         Assert.Equal(10, SavedGems);
-        Assert.Equal("10", TextOf(Canvas.txtGems_TopMenu));
+        Assert.Equal("10", Scene.TextOf(Canvas.txtGems_TopMenu));
         Assert.Contains("Analytics hit Ads/VideoWatched", Log.ToString());
         Assert.True(AMRSDK.isRewardedVideoReady());
 
@@ -55,6 +55,6 @@ public class VideoAdTests : GameTest
 
         Assert.Equal(Localized("txt_Financial_AdSuccess"), ShopMessage);
         Assert.Equal(10, SavedGems);
-        Assert.Equal("10", TextOf(Canvas.txtGems_TopMenu));
+        Assert.Equal("10", Scene.TextOf(Canvas.txtGems_TopMenu));
     }
 }
