@@ -528,11 +528,23 @@ namespace UnityEngine
     /// <summary>Kept in a file under Application.persistentDataPath, so that it survives a restart.</summary>
     public static class PlayerPrefs
     {
+        static string loadedFrom;
+        static Dictionary<string, string> prefs;
+
         static string File => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-        static Dictionary<string, string> Read() => System.IO.File.Exists(File)
-            ? JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(File))
-            : new Dictionary<string, string>();
+        // Read from the file once for each persistentDataPath; every write goes through to it.
+        static Dictionary<string, string> Read()
+        {
+            if (loadedFrom != File)
+            {
+                prefs = System.IO.File.Exists(File)
+                    ? JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(File))
+                    : new Dictionary<string, string>();
+                loadedFrom = File;
+            }
+            return prefs;
+        }
 
         public static bool HasKey(string key) => Read().ContainsKey(key);
 
@@ -540,8 +552,7 @@ namespace UnityEngine
 
         public static void SetString(string key, string value)
         {
-            Dictionary<string, string> prefs = Read();
-            prefs[key] = value;
+            Read()[key] = value;
             Directory.CreateDirectory(Application.persistentDataPath);
             System.IO.File.WriteAllText(File, JsonSerializer.Serialize(prefs));
         }
