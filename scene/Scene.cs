@@ -10,7 +10,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The start: the engine's part and no more. It builds the game's scene in code, as its scene file
 /// would hold it (no art), runs the engine stand-in's frames, and delivers typed UI events as a
-/// Button's onClick would: "Component.Method", "Component.Method argument", or "wait SECONDS".
+/// Button's onClick would: "Component.Method", "Component.Method argument", or "wait SECONDS";
+/// "GameData.Field value" sets what the level's play would.
 /// </summary>
 public static class Scene
 {
@@ -169,6 +170,13 @@ public static class Scene
             Engine.RunSeconds(seconds);
             return;
         }
+        if (target.Length == 2 && target[0] == nameof(GameData) && words.Length == 2)
+        {
+            // The level's play, which is not among the scripts, sets GameData's fields.
+            SetField(line, typeof(GameData).GetField(target[1]), words[1]);
+            Engine.Frame();
+            return;
+        }
         if (target.Length == 2 && scripts.TryGetValue(target[0], out script))
         {
             method = script.GetType().GetMethods().FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length == words.Length - 1);
@@ -181,7 +189,7 @@ public static class Scene
         {
             try
             {
-                object[] arguments = words.Length == 1 ? null : new[] { Convert.ChangeType(words[1], method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+                object[] arguments = words.Length == 1 ? null : new[] { Argument(words[1], method.GetParameters()[0].ParameterType) };
                 method.Invoke(script, arguments);
             }
             catch (Exception e)
@@ -190,6 +198,31 @@ public static class Scene
             }
         }
         Engine.Frame();
+    }
+
+    static object Argument(string text, Type type)
+    {
+        return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    static void SetField(string line, FieldInfo field, string text)
+    {
+        object value = null;
+        try
+        {
+            value = field == null ? null : Argument(text, field.FieldType);
+        }
+        catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)
+        {
+        }
+        if (value == null)
+        {
+            Console.WriteLine("Cannot deliver \"" + line + "\": no such field of GameData, or a value it does not take.");
+        }
+        else
+        {
+            field.SetValue(GameData.SingleInstance, value);
+        }
     }
 
     /// <summary>A label's text, whether Text or TextMeshPro; null for an object that is no label.</summary>

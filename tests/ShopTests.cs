@@ -22,7 +22,7 @@ public class ShopTests : GameTest
         Scene.Deliver("Purchaser.BtnGemBuyPack1_Clicked");
         Assert.True(Canvas.pnlBuyGemsLoading.activeSelf);
 
-        Script<Purchaser>().OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+        Scene.Deliver("Purchaser.OnInitializeFailed PurchasingUnavailable");
 
         Assert.False(Canvas.pnlBuyGemsLoading.activeSelf);
         Assert.Equal(Localized("txt_Financial_ConnectionError"), ShopMessage);

@@ -60,7 +60,7 @@ public class TextEffectsTests : GameTest
     public void ScoreCountsUpFromTheShownNumberToTheCurrentScore()
     {
         Canvas.txtCurrentScore.GetComponent<TMPro.TextMeshProUGUI>().text = "40";
-        GameData.SingleInstance.CurrentScore = 240;
+        Scene.Deliver("GameData.CurrentScore 240");
         Scene.Deliver("TextMeshProHelper.WriteCurrentScoreToGUI 240");
 
         Engine.RunSeconds(0.6);
