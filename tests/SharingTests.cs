@@ -6,7 +6,7 @@ public class SharingTests : GameTest
     [Fact]
     public void ShareClickedSharesTheGameOverAreaWithTheScoreAndShowsTheButtonAgainAfterFiveSeconds()
     {
-        GameData.SingleInstance.CurrentScore = 250;
+        Scene.Deliver("GameData.CurrentScore 250");
         Sharing sharing = Script<Sharing>();
         sharing.Share_Clicked();
 

@@ -177,7 +177,7 @@ public class RemoveAdsWithoutShopTests : GameTest
         Launch(storeAnswers: false);
         Script<PurchaserWithoutShop>().Btn_RemoveAdsClicked();
 
-        Script<PurchaserWithoutShop>().OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+        Scene.Deliver("PurchaserWithoutShop.OnInitializeFailed NoProductsAvailable");
 
         Assert.False(Canvas.pnlBuyGemsLoading.activeSelf);
         Assert.Equal(Localized("txt_Financial_ConnectionError"), ShopMessage);
