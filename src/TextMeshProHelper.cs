@@ -138,11 +138,11 @@ public class TextMeshProHelper : MonoBehaviour {
     }
 
     /// <summary>
-    /// Receives an int because the tween's from and to values are ints.
+    /// Receives a float: the tween turns its int from and to values into floats.
     /// </summary>
-    public void tweenOnUpdateCallBackWriteCurrentScoreTMP(int val)
+    public void tweenOnUpdateCallBackWriteCurrentScoreTMP(float val)
     {
-		SingletonManager.Instance.CanvasManager.txtCurrentScore.GetComponent<TMPro.TextMeshProUGUI>().text = val.ToString();
+		SingletonManager.Instance.CanvasManager.txtCurrentScore.GetComponent<TMPro.TextMeshProUGUI>().text = ((int)val).ToString();
     }
     public void tweenOnCompleteCallBackWriteCurrentScoreTMP()
     {

@@ -26,7 +26,7 @@ public class iTween : MonoBehaviour
     Hashtable args;
     Kind kind;
     float elapsed;
-    bool running, local, ints;
+    bool running, local;
     float from, to;
     Vector3 start, end;
 
@@ -89,7 +89,7 @@ public class iTween : MonoBehaviour
         if (kind == Kind.Value)
         {
             float value = from + (to - from) * eased;
-            Call("onupdate", ints ? (object)(int)Math.Round(value) : value);
+            Call("onupdate", value);
         }
         else
         {
@@ -118,8 +118,7 @@ public class iTween : MonoBehaviour
     {
         if (kind == Kind.Value)
         {
-            // An int when both ends are ints, else a float.
-            ints = args["from"] is int && args["to"] is int;
+            // Numeric ends are turned into floats, so "onupdate" always receives a float.
             from = Convert.ToSingle(args["from"]);
             to = Convert.ToSingle(args["to"]);
         }
