@@ -25,7 +25,7 @@ public class Sharing : MonoBehaviour
         
         SA.Analytics.Google.Manager.Client.SendEventHit("Social", "Scoreshared", string.Empty, GameData.SingleInstance.CurrentScore, false);
 
-        StartCoroutine(PostScreenshot2());
+        StartCoroutine(PostScreenshot());
 
 
 
@@ -35,7 +35,7 @@ public class Sharing : MonoBehaviour
 
     
 
-    IEnumerator PostScreenshot2()
+    IEnumerator PostScreenshot()
     {
         btnShareToHide.SetActive(false);
         SingletonManager.Instance.CanvasManager.imgBaloonGameOverFull.SetActive(false);
