@@ -241,7 +241,7 @@ public class PurchaserWithoutShop : MonoBehaviour, IStoreListener
         if(removeAdBuyingInvoke)
         {
             // Cleared before resuming, so a later OnInitialized does not start the purchase again.
-            removeAdBuyingInvoke = false; ;
+            removeAdBuyingInvoke = false;
             RemoveAds_Invoked();
         }
 

@@ -30,7 +30,7 @@ public class TextMeshProHelper : MonoBehaviour {
         // between 5 and 8.
         float y = 8f + UnityEngine.Random.Range(-3, 1);
 
-        Transform instantiatedObject = UnityEngine.Object.Instantiate(SingletonManager.Instance.Main.RisingPointGemEarned, new Vector3(3.5f, y, -5f), Quaternion.identity) as Transform;
+        Transform instantiatedObject = UnityEngine.Object.Instantiate(SingletonManager.Instance.Main.RisingPointGemEarned, new Vector3(3.5f, y, -5f), Quaternion.identity);
         instantiatedObject.GetComponent<TextMeshPro>().text = ("Earned " + gemsEarned +" gem" + ((gemsEarned > 1) ? "s" : string.Empty));
 
         Vector3 initialPosition = instantiatedObject.localPosition;
@@ -64,11 +64,11 @@ public class TextMeshProHelper : MonoBehaviour {
         switch (multiplier)
         {
             case 2: tmProText = "x2\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_2"); break;
-            case 4: tmProText = "x4\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_4"); ; break;
-            case 8: tmProText = "x8\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_8"); ; break;
-            case 12: tmProText = "x12\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_12"); ; break;
-            case 16: tmProText = "x16\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_16"); ; break;
-            case 20: tmProText = "x20\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_20"); ; break;
+            case 4: tmProText = "x4\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_4"); break;
+            case 8: tmProText = "x8\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_8"); break;
+            case 12: tmProText = "x12\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_12"); break;
+            case 16: tmProText = "x16\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_16"); break;
+            case 20: tmProText = "x20\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_20"); break;
             // The x24 caption is wrapped in a smaller size tag.
             case 24: tmProText = "x24\n<size=40>" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_24") + "</size>"; break;
 
@@ -128,7 +128,6 @@ public class TextMeshProHelper : MonoBehaviour {
 
     public void WriteCurrentScoreToGUI(int score)
     {
-        TextMeshProUGUI tmpTextleft = SingletonManager.Instance.CanvasManager.txtCurrentScore.GetComponent<TextMeshProUGUI>();
         // Stops a running count-up so two tweens don't write the score text at once.
         iTween.Stop(SingletonManager.Instance.CanvasManager.txtCurrentScore);
         // Counting starts from the number shown, so the text must hold a plain integer or
@@ -218,7 +217,7 @@ public class TextMeshProHelper : MonoBehaviour {
         Color white = Color.white;
         UnityEngine.UI.Text thirdTMPro = SingletonManager.Instance.CanvasManager.txtGameStartThird.GetComponent<UnityEngine.UI.Text>();
         thirdTMPro.color = white;
-        thirdTMPro.GetComponent<UnityEngine.UI.Text>().text = MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_GameStartGo");
+        thirdTMPro.text = MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_GameStartGo");
 		
         iTween.ScaleTo(SingletonManager.Instance.CanvasManager.txtGameStartThird, iTween.Hash("x", 1.2f, "y", 1.2f, "time", .5f, "easetype", iTween.EaseType.easeOutElastic));
         // Gameplay starts in onstart, when the fade begins after the 1 s delay. The canvas is
