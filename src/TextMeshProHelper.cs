@@ -58,21 +58,21 @@ public class TextMeshProHelper : MonoBehaviour {
     {
         bool isClassicOnline = GameData.SingleInstance.GameMode == GameModeEnum.CLASSIC;
 
-        string tmProText = string.Empty;
+        string comboText = string.Empty;
         // Only these multipliers get a localized caption. Any other value shows just "x" and the
         // number.
         switch (multiplier)
         {
-            case 2: tmProText = "x2\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_2"); break;
-            case 4: tmProText = "x4\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_4"); break;
-            case 8: tmProText = "x8\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_8"); break;
-            case 12: tmProText = "x12\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_12"); break;
-            case 16: tmProText = "x16\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_16"); break;
-            case 20: tmProText = "x20\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_20"); break;
+            case 2: comboText = "x2\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_2"); break;
+            case 4: comboText = "x4\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_4"); break;
+            case 8: comboText = "x8\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_8"); break;
+            case 12: comboText = "x12\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_12"); break;
+            case 16: comboText = "x16\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_16"); break;
+            case 20: comboText = "x20\n" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_20"); break;
             // The x24 caption is wrapped in a smaller size tag.
-            case 24: tmProText = "x24\n<size=40>" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_24") + "</size>"; break;
+            case 24: comboText = "x24\n<size=40>" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Combo_24") + "</size>"; break;
 
-            default: tmProText = "x" + multiplier; break;
+            default: comboText = "x" + multiplier; break;
         }
     
         // The text object is shared between combos. Stopping its running tweens keeps an earlier
@@ -84,17 +84,17 @@ public class TextMeshProHelper : MonoBehaviour {
         
         // Pop the multiplier text
         SingletonManager.Instance.Main.RisingPointTextMultiplier.gameObject.SetActive(true);
-        Transform instantiatedObject = SingletonManager.Instance.Main.RisingPointTextMultiplier;
-        instantiatedObject.GetComponent<UnityEngine.UI.Text>().text = tmProText;
-        Vector3 initialPosition = instantiatedObject.localPosition;
-        Color initialColor = instantiatedObject.GetComponent<UnityEngine.UI.Text>().color;
+        Transform textMultiplier = SingletonManager.Instance.Main.RisingPointTextMultiplier;
+        textMultiplier.GetComponent<UnityEngine.UI.Text>().text = comboText;
+        Vector3 initialPosition = textMultiplier.localPosition;
+        Color initialColor = textMultiplier.GetComponent<UnityEngine.UI.Text>().color;
         // An earlier fade leaves the shared text transparent, so it pops at full alpha.
         initialColor.a = 1f;
-        instantiatedObject.GetComponent<UnityEngine.UI.Text>().color = initialColor;
+        textMultiplier.GetComponent<UnityEngine.UI.Text>().color = initialColor;
         // The fade lasts 1 + 0.4 * min(multiplier, 24) seconds after a 0.5 s delay. A multiplier
         // of 2 gives 1.8 s; 24 or more gives 10.6 s.
         iTween.ValueTo(
-            instantiatedObject.gameObject, 
+            textMultiplier.gameObject, 
             iTween.Hash(
                 "name", "iTweenRisingPointTextMultiplierFadeOut",
                 "from", 1f,
@@ -105,16 +105,16 @@ public class TextMeshProHelper : MonoBehaviour {
                 "onupdate", (Action<object>)((newVal) =>
                     {
                         initialColor.a = (float)newVal;
-                        instantiatedObject.GetComponent<UnityEngine.UI.Text>().color = initialColor;
+                        textMultiplier.GetComponent<UnityEngine.UI.Text>().color = initialColor;
                     }),
                 "oncomplete", (Action<object>)((newVal) =>
                     {
-                        instantiatedObject.gameObject.SetActive(false);
+                        textMultiplier.gameObject.SetActive(false);
                     })));
 
         // The firework is placed 1.1–1.4 right of and 1.1–1.5 below the text's world position, at
         // z -4.
-        Vector3 effectPosition = new Vector3(instantiatedObject.position.x + (UnityEngine.Random.Range(1.1f,1.4f)), instantiatedObject.position.y - (UnityEngine.Random.Range(1.1f,1.5f)), -4f);
+        Vector3 effectPosition = new Vector3(textMultiplier.position.x + (UnityEngine.Random.Range(1.1f,1.4f)), textMultiplier.position.y - (UnityEngine.Random.Range(1.1f,1.5f)), -4f);
         Debug.Log("Combo firework position : " + effectPosition.ToString());
         UnityEngine.Object.Instantiate(SingletonManager.Instance.Main.Effect_FireworksGreen, effectPosition, Quaternion.identity);
 
@@ -155,39 +155,39 @@ public class TextMeshProHelper : MonoBehaviour {
         string levelUpSubTextTitle = "x" + currentLevel + " <size=36>" + MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_LevelUpPoints") + "</size>";
         string textToDisplay = MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_Level") + " " + currentLevel + "!";
 
-        Transform instantiatedLevelUpText = SingletonManager.Instance.GuiEventListener.TxtLevelUp;
-        instantiatedLevelUpText.gameObject.SetActive(true);
+        Transform levelUpText = SingletonManager.Instance.GuiEventListener.TxtLevelUp;
+        levelUpText.gameObject.SetActive(true);
 
         // Reset on every call, so a repeated level-up restarts the rise from y 186 to 250 over 4
         // seconds.
-        instantiatedLevelUpText.localPosition = new Vector3(0f, 186f, -3f);
+        levelUpText.localPosition = new Vector3(0f, 186f, -3f);
 
-        instantiatedLevelUpText.GetComponent<UnityEngine.UI.Text>().text = textToDisplay;
+        levelUpText.GetComponent<UnityEngine.UI.Text>().text = textToDisplay;
         // Starts squashed, then springs to full size.
-        instantiatedLevelUpText.localScale = new Vector3(.1f, .2f, 1f);
-        iTween.ScaleTo(instantiatedLevelUpText.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", .5f, "easetype", iTween.EaseType.easeOutElastic));
-        iTween.MoveTo(instantiatedLevelUpText.gameObject, iTween.Hash("position", new Vector3(0f, 250f, -3f), "time", 4f, "easeType", iTween.EaseType.linear, "islocal", true, "oncomplete", (Action<object>)((newVal) =>
+        levelUpText.localScale = new Vector3(.1f, .2f, 1f);
+        iTween.ScaleTo(levelUpText.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", .5f, "easetype", iTween.EaseType.easeOutElastic));
+        iTween.MoveTo(levelUpText.gameObject, iTween.Hash("position", new Vector3(0f, 250f, -3f), "time", 4f, "easeType", iTween.EaseType.linear, "islocal", true, "oncomplete", (Action<object>)((newVal) =>
             {
-                instantiatedLevelUpText.gameObject.SetActive(false);
+                levelUpText.gameObject.SetActive(false);
             })));
 
-        Transform TxtSubTextTitle = SingletonManager.Instance.GuiEventListener.TxtLevelUpSubTextTitle;
+        Transform subTextTitle = SingletonManager.Instance.GuiEventListener.TxtLevelUpSubTextTitle;
         // Hidden until the delayed fade starts, where onstart shows it. This way the subtitle
         // appears 1 second after the title.
-        TxtSubTextTitle.gameObject.SetActive(false);
-        TxtSubTextTitle.GetComponent<UnityEngine.UI.Text>().text = levelUpSubTextTitle;
+        subTextTitle.gameObject.SetActive(false);
+        subTextTitle.GetComponent<UnityEngine.UI.Text>().text = levelUpSubTextTitle;
         Color tmpColor = Color.white;
         tmpColor.a = .5f;
-        TxtSubTextTitle.GetComponent<UnityEngine.UI.Text>().color = tmpColor;
+        subTextTitle.GetComponent<UnityEngine.UI.Text>().color = tmpColor;
         // This tween runs on the title's object, which is deactivated after 4 seconds. The
         // 2-second fade ends before then.
-        iTween.ValueTo(instantiatedLevelUpText.gameObject, iTween.Hash("from", .5f, "to", 1f, "time", 1f, "delay", 1f, "onstart", (Action<object>)((newVal) =>
+        iTween.ValueTo(levelUpText.gameObject, iTween.Hash("from", .5f, "to", 1f, "time", 1f, "delay", 1f, "onstart", (Action<object>)((newVal) =>
             {
-                TxtSubTextTitle.gameObject.SetActive(true);
+                subTextTitle.gameObject.SetActive(true);
             }), "onupdate", (Action<object>)((newVal) =>
             {
                 tmpColor.a = (float)newVal;
-                TxtSubTextTitle.GetComponent<UnityEngine.UI.Text>().color = tmpColor;
+                subTextTitle.GetComponent<UnityEngine.UI.Text>().color = tmpColor;
             })));
     }
 
@@ -215,9 +215,9 @@ public class TextMeshProHelper : MonoBehaviour {
     public void InitGameStartLiteThird()
     {
         Color white = Color.white;
-        UnityEngine.UI.Text thirdTMPro = SingletonManager.Instance.CanvasManager.txtGameStartThird.GetComponent<UnityEngine.UI.Text>();
-        thirdTMPro.color = white;
-        thirdTMPro.text = MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_GameStartGo");
+        UnityEngine.UI.Text thirdText = SingletonManager.Instance.CanvasManager.txtGameStartThird.GetComponent<UnityEngine.UI.Text>();
+        thirdText.color = white;
+        thirdText.text = MonoSingleton<LocalizationService>.Instance.GetTextByKey("txt_GameStartGo");
 		
         iTween.ScaleTo(SingletonManager.Instance.CanvasManager.txtGameStartThird, iTween.Hash("x", 1.2f, "y", 1.2f, "time", .5f, "easetype", iTween.EaseType.easeOutElastic));
         // Gameplay starts in onstart, when the fade begins after the 1 s delay. The canvas is
@@ -228,7 +228,7 @@ public class TextMeshProHelper : MonoBehaviour {
             }), "onupdate", (Action<object>)((newVal) =>
             {
                 white.a = (float)newVal;
-                thirdTMPro.color = white;
+                thirdText.color = white;
             }), "oncomplete", (Action<object>)((newVal) =>
             {
                 SingletonManager.Instance.CanvasManager.CanvasGameStartLite.SetActive(false);
